@@ -3,9 +3,11 @@ namespace BansheeGz.BGDatabase.Editor
     /// <summary>
     /// Matches a row to the entity whose key field equals the parsed cell value.
     /// </summary>
-    public abstract class BGExcelIdResolverFieldA<T> : BGExcelIdResolverA
+    public abstract class BGExcelIdResolverFieldA<T> : BGExcelIdResolverA, BGExcelIdFieldResolverI
     {
         protected readonly BGField field;
+
+        public BGField Field => field;
 
         protected BGExcelIdResolverFieldA(BGLogger logger, BGField field) : base(logger)
         {

@@ -43,6 +43,7 @@ namespace BansheeGz.BGDatabase.Editor
                 {
                     if (!Adding) return;
                     rowIndex = NewRow;
+                    info.AddAddon(addon.GetType().FullName, rowIndex);
                 }
                 else
                 {
