@@ -84,7 +84,7 @@ namespace BansheeGz.BGDatabase.Editor
             logger.AppendLine("$ entities are processed.", meta.CountEntities);
         }
 
-        // int, float and bool as numbers, the rest as text
+        // int, float and bool as numbers, the rest as text; a float goes through its text so 1.1f is written as 1.1
         private ICell WriteValue(BGField field, BGEntity entity, int column)
         {
             if (field is BGFieldBool boolField) return Cell(column, boolField[entity]);
