@@ -135,14 +135,14 @@ namespace BansheeGz.BGDatabase.Editor
                         if (intValid)
                         {
                             intValid = int.TryParse(s, System.Globalization.NumberStyles.Any,
-                                System.Globalization.CultureInfo.InvariantCulture, out var i);
+                                System.Globalization.CultureInfo.InvariantCulture, out _);
                         }
 
                         //check if float
                         if (floatValid)
                         {
                             floatValid = float.TryParse(s, System.Globalization.NumberStyles.Any,
-                                System.Globalization.CultureInfo.InvariantCulture, out var f);
+                                System.Globalization.CultureInfo.InvariantCulture, out _);
                         }
 
 

@@ -28,7 +28,7 @@ namespace BansheeGz.BGDatabase.Editor
                     catch (System.Exception)
                     {
                         // On a parse failure the row is logged and left with an Empty id.
-                        logger.AppendError((BGObject)field.Owner, "Index assignment failure: can not parse $ as " + BGUtil.GetTypeName(field.FieldType), s);
+                        logger.AppendError(field.Owner, "Index assignment failure: can not parse $ as " + BGUtil.GetTypeName(field.FieldType), s);
                         return;
                     }
 
