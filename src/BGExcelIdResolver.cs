@@ -67,12 +67,12 @@ namespace BansheeGz.BGDatabase.Editor
 
             // Row 0 is the header, so sheet row 1 maps to entity 0. For example, RowNum 3 gives
             // entity index 2.
-            var rowNum = row.RowNum - 1;
+            var entityIndex = row.RowNum - 1;
 
             // Rows past the current entity count get a fresh id instead of matching one.
-            if (rowNum < 0 || rowNum >= mainMeta.CountEntities) return BGId.NewId;
+            if (entityIndex < 0 || entityIndex >= mainMeta.CountEntities) return BGId.NewId;
 
-            return mainMeta.GetEntity(rowNum).Id;
+            return mainMeta.GetEntity(entityIndex).Id;
         }
     }
 

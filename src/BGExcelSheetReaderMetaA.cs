@@ -72,16 +72,16 @@ namespace BansheeGz.BGDatabase.Editor
 			// For example, 9 field keys mapped means all 9 are present.
 			if (Name2Column.Count == headers.Length) return true;
 
-			foreach (var fieldId in headers)
+			foreach (var header in headers)
 			{
-				Validate(logger, fieldId);
+				Validate(logger, header);
 			}
 			return false;
 		}
 
-		private static void Validate(BGLogger logger, string fieldId)
+		private static void Validate(BGLogger logger, string header)
 		{
-			logger.AppendWarning(!Name2Column.ContainsKey(fieldId), "Unable to read repo: No ($) cell in headers row.",fieldId );
+			logger.AppendWarning(!Name2Column.ContainsKey(header), "Unable to read repo: No ($) cell in headers row.",header );
 		}
 
 		protected static string Get(IRow row, string key)
