@@ -35,9 +35,9 @@ namespace BansheeGz.BGDatabase.Editor
                     var meta = repo.GetMeta(metaId);
 					if(logger.AppendWarning(meta==null, "There is no meta with id $", metaId)) return;
 						
-					// The field id is parsed without GetId's checks, so an empty or malformed
-					// "_id" throws here instead of being logged.
-					var fId = new BGId(Get(row, "_id"));
+					// A row whose field id is empty or cannot be parsed is skipped with a warning too.
+					BGId fId;
+					if(!GetId(row, "_id", out fId, s => logger.AppendWarning("Can not read field's id at row $: error: $", row.RowNum, s))) return;
 					// The row is recorded before BGField.Create runs, so it stays recorded even if
 					// creation then throws.
 					info.FieldSheet.AddRow(fId, row.RowNum);

@@ -33,6 +33,16 @@ namespace BGExcel.Tests
             Assert.True(BGExcelSheetReaderAddon.ReadAddons(book, info, read, logger));
             Assert.Equal(BGTestDb.Describe(repo), BGTestDb.Describe(read));
 
+            // a field row with an empty id is skipped with a warning, the rows after it are still read
+            var fields = book.GetSheet("_field");
+            fields.GetRow(1).GetCell(0).SetCellValue("");
+            read = new BGRepo();
+            info = new BGBookInfo();
+            BGExcelSheetReaderMeta.ReadMetas(book, info, read, logger);
+            Assert.True(BGExcelSheetReaderField.ReadFields(book, info, read, logger));
+            Assert.Contains("Can not read field's id at row 1: error: empty id", logger.ToString());
+            Assert.Equal(types.Length - 1, read.GetMeta(first.Id).CountFields + read.GetMeta(second.Id).CountFields);
+
             // a "_field" sheet without one of its headers is refused
             var header = book.GetSheet("_field").GetRow(0);
             header.RemoveCell(header.Cells.First(cell => cell.StringCellValue == "_required"));
